@@ -203,6 +203,7 @@ public class FreeCell : BaseGame
         switch (type)
         {
             case EventType.OnMouseDown:
+            {
                 Pile pile = dragCard.getCard().getPile();
                 if (ContainsPile(tablePile, pile) || ContainsPile(wastePile, pile))
                 {
@@ -236,6 +237,7 @@ public class FreeCell : BaseGame
                     dragCard.screenPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
                 }
                 break;
+            }
 
             case EventType.OnMouseDrag:
                 Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, dragCard.screenPoint.z);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class Initiation : MonoBehaviour {
 
     public GameScript.Game _game;
-    public static GameScript.Game game = GameScript.Game.Beleshka;
+    public static GameScript.Game game = GameScript.Game.ClassicSolitaire;
 
     public static bool isCollection = false;
 

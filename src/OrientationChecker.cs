@@ -18,6 +18,7 @@ public class OrientationChecker : MonoBehaviour
     private void Start()
     {
         isAlive = true;
+        StartCoroutine(CheckForChange());
     }
 
     private System.Collections.IEnumerator CheckForChange()

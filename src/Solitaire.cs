@@ -76,7 +76,11 @@ public class Solitaire : BaseGame {
 		GameScript.instance.timeText.gameObject.SetActive(true);
 		GameScript.instance.pauseButton.SetActive(true);
 		
-		GameInitSequence();
+		if (Initiation.isCollection == false && StateSaver.SaveExists()) {
+			GameScript.ChangeGameState(GameScript.GameState.pausing, true);
+			MessageBoxBehaviour.Instance.OpenMessageBox("do you want to continue previous game?", MessageBoxBehaviour.MessageBoxType.YESNO, MessageBoxHandler);
+		} else
+			GameInitSequence();
 	}
 	
 	/// <summary>
@@ -409,6 +413,7 @@ public class Solitaire : BaseGame {
 		yield return new WaitForEndOfFrame();
 		// Waits one frame after the last move before declaring the game won.
 		GameScript.ChangeGameState(GameScript.GameState.gamewon);
+		StateSaver.DeleteSave();
 	}
 	
 	public override void turnDeck (params int[] args) {
@@ -567,6 +572,12 @@ public class Solitaire : BaseGame {
 		
 		// The waste is one column to the left of the deck.
 		wastePilePosition = new Vector3(deckPilePosition.x - (suitPilePositions[1].x - suitPilePositions[0].x), deckPilePosition.y, zVal);
+		
+		// On a turn of the device the piles already stand, so they take the new layout.
+		if (!start) {
+			SetPilePositionsAndResize();
+			isUpdateNeccessary = true;
+		}
 	}
 	
 	
@@ -900,8 +911,10 @@ public class Solitaire : BaseGame {
 			}
 			
 			// Thirteen cards on each suit pile means all 52 cards are home, which wins the game.
-			if ((suitPile[0].count()==13) && (suitPile[1].count()==13) && (suitPile[2].count()==13) && (suitPile[3].count()==13))
+			if ((suitPile[0].count()==13) && (suitPile[1].count()==13) && (suitPile[2].count()==13) && (suitPile[3].count()==13)) {
 				GameScript.ChangeGameState(GameScript.GameState.gamewon);
+				StateSaver.DeleteSave();
+			}
 			
 			break;
 		case GameScript.GameState.pausing:

@@ -1,7 +1,9 @@
 /*
  * Serialises every card's rank, suit, pile, position and flags into one string in PlayerPrefs, and
  * parses that string back into SavedCard objects. SaveGameState walks GameScript.instance.cardList
- * after a header that holds the move number and, for Spider or TriPeaks, extra game values.
+ * after a header of three entries: the move number and two game values, for Spider the gathered
+ * piles and the difficulty, for TriPeaks the deals finished and left, for the others 0 and the
+ * difficulty.
  * LoadCardStates splits the same string first on '.' and then on '-'. A separate integer flag
  * records whether a save exists. DeleteSave clears both the string and the flag, so later loads
  * return null. GetSaveDifficulty reads only the header and never parses cards.
@@ -37,7 +39,7 @@ public static class StateSaver {
 		// make sure to parse them correct
 
 		string stateString = GameScript.moveNumber.ToString () + '.';
-		// Save additional data for spider and triPeaks
+		// Save two more header entries: additional data for spider and triPeaks, else 0 and the difficulty
 		switch (GameScript.game) {
 		// Spider adds the gathered-piles count and the difficulty as their own '.'-closed fields,
 		// so a Spider save has three header entries before the first card.
@@ -46,8 +48,11 @@ public static class StateSaver {
 			stateString = stateString + ((int)GameScript.instance.difficulty).ToString() + '.';
 			break;
 		case GameScript.Game.TriPeaks:
-			stateString += ((TriPeaks)GameScript.instance.currentGame).dealsFinished;
-			stateString += ((TriPeaks)GameScript.instance.currentGame).dealsLeft;
+			stateString += ((TriPeaks)GameScript.instance.currentGame).dealsFinished.ToString() + '.';
+			stateString += ((TriPeaks)GameScript.instance.currentGame).dealsLeft.ToString() + '.';
+			break;
+		default:
+			stateString = stateString + "0." + ((int)GameScript.instance.difficulty).ToString() + '.';
 			break;
 		}
 
@@ -144,8 +149,8 @@ public static class StateSaver {
 			return GameScript.GameDifficulty.easy;
 		}
 
-		// The difficulty comes from the third '.'-separated entry, which is the slot where Spider
-		// saves write it.
+		// The difficulty comes from the third '.'-separated entry, which is the slot where every
+		// save but TriPeaks' writes it.
 		string[] cards = savedstate.Split(stateSeparator);
 		return (GameScript.GameDifficulty)int.Parse (cards [2]);
 	}

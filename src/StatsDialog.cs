@@ -285,9 +285,9 @@ public class StatsDialog : MonoBehaviour
                 longestStreakTriPeaks.text = Statistics.GetLongestStreak(GameScript.Game.TriPeaks, GameScript.GameDifficulty.easy).ToString();
                 break;
             case GameScript.Game.Collection:
-                // Walks the enum values from Spider to TriPeaks by integer, which relies on those
-                // members being consecutive.
-                for (int i = (int)GameScript.Game.Spider; i <= (int)GameScript.Game.TriPeaks; i++)
+                // Walks the enum values from ClassicSolitaire to TriPeaks by integer, which relies on
+                // those members being consecutive.
+                for (int i = (int)GameScript.Game.ClassicSolitaire; i <= (int)GameScript.Game.TriPeaks; i++)
                     UpdateInfo((GameScript.Game)i);
                 break;
         }
