@@ -118,6 +118,8 @@ public class Spider : BaseGame
         {
             winPile[i] = new Pile(winPilePositions[i], "winPile" + (i + 1));
             winPile[i].gameobject.GetComponent<MeshRenderer>().enabled = false;
+            // getPile knows no win pile, so a touch or a drop must go through them to what lies behind.
+            winPile[i].gameobject.GetComponent<MeshCollider>().enabled = false;
         }
 
         if (Initiation.isCollection == false && StateSaver.SaveExists())
