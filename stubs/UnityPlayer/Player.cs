@@ -150,7 +150,8 @@ public class Player
             + string.Format(CultureInfo.InvariantCulture, ", time {0:F2} s, screen {1}x{2}", Time.time, Screen.width, Screen.height));
         if (game)
             lines.Add("state: " + GameScript.gameState + ", move " + GameScript.moveNumber + ", table colour " +
-                GameObject.Find("pauseTable").GetComponent<Renderer>().material.color + ", skin " + SkinsManager.skin);
+                GameObject.Find("pauseTable").GetComponent<Renderer>().material.color + ", skin " + SkinsManager.skin
+                + string.Format(CultureInfo.InvariantCulture, ", bottom bar at y {0:F2}", GameObject.Find("ObjectsToReposition").transform.position.y));
         else
             lines.Add("logo: " + GameObject.Find("mainCanvas").transform.Find("Main/logo").GetComponent<Image>().sprite.name +
                 ", background colour " + GameObject.Find("mainCanvas").transform.Find("Main/background").GetComponent<Image>().color);
