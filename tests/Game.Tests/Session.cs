@@ -45,4 +45,39 @@ public class Session
     {
         return Engine.LiveObjects.Select(go => go.GetComponent<PileInfoDebug>()).First(p => p != null && p.pileScript.getPileName() == name).pileScript;
     }
+
+    /// <summary>Rank and suit as the player prints them: "10h", "Kd".</summary>
+    public static string Label(Card card)
+    {
+        int rank = (int)card.hasRang;
+        return (rank == 1 ? "A" : rank > 10 ? "JQK"[rank - 11].ToString() : rank.ToString()) + "dhsc"[(int)card.hasSuit];
+    }
+
+    /// <summary>
+    /// Sets up a table: the pile's cards go to the dump pile face down, then the named cards, taken
+    /// from wherever they lie, are laid on it bottom first, face up unless written "(Kd)".
+    /// </summary>
+    public void Lay(string pileName, params string[] labels)
+    {
+        Pile pile = Pile(pileName), dump = Pile(Dump);
+        foreach (Card card in pile.getCardList().ToList())
+            Move(card, dump, false);
+        foreach (string label in labels)
+        {
+            Card card = GameScript.instance.cardList.First(c => Label(c) == label.Trim('(', ')') && c.getPile() != pile);
+            Move(card, pile, !label.StartsWith("("));
+        }
+        GameScript.instance.fireUpdate();
+        Run("wait 0.05");
+    }
+
+    public string Dump { get; set; }
+
+    static void Move(Card card, Pile pile, bool faceUp)
+    {
+        card.getPile().removeCard(card, false);
+        pile.addCard(card);
+        if (card.isVisible() != faceUp) card.flip();
+        card.breaksTheChain = false;
+    }
 }
