@@ -3,6 +3,7 @@
  * player's output kept for reading.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -54,19 +55,19 @@ public class Session
     }
 
     /// <summary>
-    /// Sets up a table: the pile's cards go to the dump pile face down, then the named cards, taken
-    /// from wherever they lie, are laid on it bottom first, face up unless written "(Kd)".
+    /// Sets up a table: the named cards, taken from wherever they lie, are laid on the pile bottom
+    /// first, face up unless written "(Kd)"; its other cards go to the dump pile face down.
     /// </summary>
     public void Lay(string pileName, params string[] labels)
     {
         Pile pile = Pile(pileName), dump = Pile(Dump);
-        foreach (Card card in pile.getCardList().ToList())
-            Move(card, dump, false);
+        var chosen = new List<Card>();
         foreach (string label in labels)
-        {
-            Card card = GameScript.instance.cardList.First(c => Label(c) == label.Trim('(', ')') && c.getPile() != pile);
-            Move(card, pile, !label.StartsWith("("));
-        }
+            chosen.Add(GameScript.instance.cardList.First(c => Label(c) == label.Trim('(', ')') && !chosen.Contains(c)));
+        foreach (Card card in pile.getCardList().Except(chosen).ToList())
+            Move(card, dump, false);
+        for (int i = 0; i < labels.Length; i++)
+            Move(chosen[i], pile, !labels[i].StartsWith("("));
         GameScript.instance.fireUpdate();
         Run("wait 0.05");
     }

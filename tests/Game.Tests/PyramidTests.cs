@@ -1,0 +1,45 @@
+using System.Linq;
+using Xunit;
+
+public class PyramidTests
+{
+    [Fact]
+    public void FreeCardsMakingThirteenOrAKingAreClearedAndCoveredOnesStay()
+    {
+        var session = new Session(GameScript.Game.Pyramid, 1) { Dump = "WastePile" }.Play();
+        Pile table = Session.Pile("TablePile"), trash = Session.Pile("TrashPile");
+        Assert.Equal("Kd", Session.Label(table.firstCard()));
+
+        session.Run("tap TablePile:0", "tap TablePile:22", "tap TablePile:25");
+        Assert.Equal(28, table.count());
+        Assert.Equal(0, GameScript.moveNumber);
+
+        session.Run("tap TablePile:21", "tap TablePile:24");
+        Assert.Equal(new[] { "3d", "10h" }, trash.getCardList().Select(Session.Label));
+
+        session.Run("tap PileDeck:top", "wait 1");
+        Assert.Equal("7h", Session.Label(Session.Pile("WastePile").lastCard()));
+        session.Lay("WastePile", Session.Pile("PileDeck").getCardList().Select(Session.Label).Concat(new[] { "Kh" }).ToArray());
+        session.Run("tap WastePile:top");
+        Assert.Equal("Kh", Session.Label(trash.lastCard()));
+
+        session.Run("tap PileDeck");
+        Assert.Equal(24, Session.Pile("PileDeck").count());
+        Assert.All(Session.Pile("PileDeck").getCardList(), c => Assert.False(c.isVisible()));
+        Assert.Equal(4, GameScript.moveNumber);
+    }
+
+    [Fact]
+    public void ThePyramidGoneWinsTheGame()
+    {
+        var session = new Session(GameScript.Game.Pyramid, 1) { Dump = "TrashPile" }.Play();
+        Pile table = Session.Pile("TablePile");
+        session.Lay("TrashPile", table.getCardList().Skip(1).Select(Session.Label).ToArray());
+
+        session.Run("tap TablePile:0", "wait 3");
+        Assert.Equal(0, table.count());
+        Assert.Equal(GameScript.GameState.gamewon, GameScript.gameState);
+        Assert.Equal(1, Statistics.GetWins(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy));
+        Assert.Contains("TOTAL TIME:", session.Run("show"));
+    }
+}
