@@ -90,5 +90,6 @@ public class KlondikeTests
         string shown = session.Run("show");
         Assert.Contains("TOTAL MOVES: " + GameScript.moveNumber, shown);
         Assert.Contains("TOTAL TIME:", shown);
+        Assert.InRange(UnityEngine.GameObject.Find("movesTextGameWon").transform.localPosition.magnitude, 0f, 0.05f);
     }
 }
