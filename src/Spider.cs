@@ -430,6 +430,8 @@ public class Spider : BaseGame
         for (int i = 0; i < deckPile.Length; i++)
         {
             deckPile[i].drawDeck();
+            // A deck pile is in play while it holds cards, so an undone deal brings its pile back.
+            deckPile[i].gameobject.SetActive(deckPile[i].count() > 0);
         }
 
         for (int i = 0; i < winPile.Length; i++)

@@ -14,12 +14,20 @@ public class SpiderTests
         Assert.Equal(new[] { "5c", "4c" }, Session.Pile("TablePile10").getCardList().Skip(5).Select(Session.Label));
         Assert.Equal(6, Session.Pile("TablePile9").count());
         Assert.Equal(1, GameScript.moveNumber);
+        session.Run("drag TablePile10:5 TablePile2:top");
+        Assert.Equal(new[] { "6c", "5c", "4c" }, Session.Pile("TablePile2").getCardList().Skip(4).Select(Session.Label));
+        session.Run("tap UndoButton", "wait 0.1");
 
         session.Run("tap DeckPile5:top", "wait 3");
         Assert.Equal(2, GameScript.moveNumber);
         Assert.Equal(8, Session.Pile("TablePile10").count());
         Assert.True(Session.Pile("TablePile1").lastCard().isVisible());
         Assert.False(Session.Pile("DeckPile5").gameobject.activeSelf);
+
+        session.Run("tap UndoButton", "wait 0.1", "tap DeckPile5:top", "wait 3");
+        Assert.Equal(0, Session.Pile("DeckPile5").count());
+        Assert.Equal(10, Session.Pile("DeckPile4").count());
+        Assert.Equal(8, Session.Pile("TablePile10").count());
     }
 
     [Fact]
