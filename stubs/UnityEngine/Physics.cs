@@ -14,9 +14,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class LayerMask
@@ -49,7 +46,7 @@ namespace UnityEngine
                 if (Mathf.Abs(p.x - centre.x) > Mathf.Abs(half.x) || Mathf.Abs(p.y - centre.y) > Mathf.Abs(half.y)) continue;
                 // On a tie the object made later, drawn last, wins.
                 best = t;
-                hitInfo = new RaycastHit { collider = c, point = p, distance = t };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }

@@ -56,10 +56,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class ToggleGroup : MonoBehaviour
-    {
-        public bool allowSwitchOff;
-    }
+    public class ToggleGroup : MonoBehaviour { }
 
     /// <summary>Turning a toggle on turns the others of its group off first, then tells its listeners.</summary>
     public class Toggle : Selectable
