@@ -74,7 +74,7 @@ namespace UnityEngine.UI
                 if (on == value) return;
                 on = value;
                 if (value && group != null)
-                    foreach (Toggle other in Engine.LiveObjects.Select(go => go.GetComponent<Toggle>()).Where(t => t != null && t != this && t.group == group))
+                    foreach (Toggle other in Engine.LiveObjects.Select(go => go.GetComponent<Toggle>()).Where(t => t != null && t != this && t.group == group).ToList())
                         other.isOn = false;
                 onValueChanged.Invoke(value);
             }
