@@ -131,7 +131,6 @@ public class Pyramid : BaseGame
         deckPile.drawDeck();
         wastePile.drawDeck();
         trashPile.drawDeck();
-        tablePile.CheckCards();
         tablePile.drawDeck();
 
         int a = 0;
@@ -155,6 +154,7 @@ public class Pyramid : BaseGame
                 a++;
             }
         }
+        tablePile.CheckCards();
 
         isUpdateNeccessary = false;
     }
@@ -271,20 +271,21 @@ public class Pyramid : BaseGame
                     }
                     else
                     {
+                        ReleaseBothCards();
                         drawCard(1, true);
                     }
 
                     RedrawPiles();
 
-                    if (tablePile.count() == 0)
-                    {
-                        GameScript.ChangeGameState(GameScript.GameState.gamewon);
-                    }
                     if (madeMove)
                     {
                         GameScript.instance.MadeMove();
                         SaveCardsState();
                         StateSaver.SaveGameState();
+                    }
+                    if (tablePile.count() == 0)
+                    {
+                        GameScript.ChangeGameState(GameScript.GameState.gamewon);
                     }
 
                     break;
@@ -324,8 +325,15 @@ public class Pyramid : BaseGame
         GameInitSequence();
     }
 
+    public override void ProceedAcrossMoves(bool undo)
+    {
+        ReleaseBothCards();
+        base.ProceedAcrossMoves(undo);
+    }
+
     public override void turnDeck(params int[] args)
     {
+        ReleaseBothCards();
         while (wastePile.count() > 0)
         {
             Card card = wastePile.getCard();

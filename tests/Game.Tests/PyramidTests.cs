@@ -30,6 +30,26 @@ public class PyramidTests
     }
 
     [Fact]
+    public void AnUndoneMoveCoversItsCardsAgain()
+    {
+        var session = new Session(GameScript.Game.Pyramid, 18).Play();
+        session.Run("tap TablePile:26", "tap TablePile:27", "tap UndoButton", "wait 1", "tap TablePile:20");
+        Assert.Equal(28, Session.Pile("TablePile").count());
+        Assert.Equal(0, Session.Pile("TrashPile").count());
+    }
+
+    [Fact]
+    public void DrawingAndUndoingLetTheSelectedCardGo()
+    {
+        var session = new Session(GameScript.Game.Pyramid, 11).Play();
+        session.Run("tap PileDeck:top", "wait 1", "tap WastePile:top", "tap PileDeck:top", "wait 1", "tap TablePile:24");
+        Assert.Equal(0, Session.Pile("TrashPile").count());
+
+        session.Run("tap UndoButton", "tap WastePile:top");
+        Assert.Equal(0, Session.Pile("TrashPile").count());
+    }
+
+    [Fact]
     public void ThePyramidGoneWinsTheGame()
     {
         var session = new Session(GameScript.Game.Pyramid, 1) { Dump = "TrashPile" }.Play();
@@ -40,6 +60,7 @@ public class PyramidTests
         Assert.Equal(0, table.count());
         Assert.Equal(GameScript.GameState.gamewon, GameScript.gameState);
         Assert.Equal(1, Statistics.GetWins(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy));
+        Assert.Equal(GameScript.moveNumber, Statistics.GetMoves(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy));
         Assert.Contains("TOTAL TIME:", session.Run("show"));
     }
 }
