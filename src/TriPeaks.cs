@@ -63,7 +63,7 @@ public class TriPeaks : BaseGame
 
 	/// <summary>
 	/// One entry per counted move: the points for a table card, or 0 for a draw. Undo and redo read
-	/// it by move number.
+	/// it by move number; a new move first drops the entries of the moves undone.
 	/// </summary>
 	public List<int> scoreList;
 
@@ -525,6 +525,7 @@ public class TriPeaks : BaseGame
 
 							this.score += score;
 							VisualizeScore(score, cardToMove.gameobject.transform.position);
+							scoreList.RemoveRange(GameScript.moveNumber, scoreList.Count - GameScript.moveNumber);
 							scoreList.Add(score);
 							GameScript.instance.UpdateTriPeaksInterface(dealsLeft, dealsFinished, this.score);
 						}
@@ -617,6 +618,7 @@ public class TriPeaks : BaseGame
 			return;
 		}
 		resetingDeal = true;
+		longestStreak = Mathf.Max(longestStreak, currentStreak);
 		
 		string text = "Excellent!";
 		if (!freeDeal)
@@ -687,6 +689,13 @@ public class TriPeaks : BaseGame
 		foreach (var card in GameScript.instance.cardList)
 		{
 			card.ReverseToState(GameScript.moveNumber);
+		}
+		// The peaks off the table at this move are the ones done.
+		peaksDone = 0;
+		for (int i = 0; i < 3; i++)
+		{
+			if (initTableCards[i].getPile() != tablePile)
+				peaksDone++;
 		}
 
 		// scoreList has no entry for the opening draw, so entry k holds the points of move k+1.
@@ -798,6 +807,7 @@ public class TriPeaks : BaseGame
 			SaveCardsState();
 			StateSaver.SaveGameState();
 
+			scoreList.RemoveRange(GameScript.moveNumber - 1, scoreList.Count - GameScript.moveNumber + 1);
 			scoreList.Add(0);
 		}
 		SoundManager.PlaySound(SoundManager.Sound.CardDown);

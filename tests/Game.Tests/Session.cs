@@ -56,7 +56,8 @@ public class Session
 
     /// <summary>
     /// Sets up a table: the named cards, taken from wherever they lie, are laid on the pile bottom
-    /// first, face up unless written "(Kd)"; its other cards go to the dump pile face down.
+    /// first, face up unless written "(Kd)"; its other cards go to the dump pile face down. Undo
+    /// goes back no further than the laid table.
     /// </summary>
     public void Lay(string pileName, params string[] labels)
     {
@@ -70,6 +71,7 @@ public class Session
             Move(chosen[i], pile, !labels[i].StartsWith("("));
         GameScript.instance.fireUpdate();
         Run("wait 0.05");
+        GameScript.instance.currentGame.InitCardStates();
     }
 
     public string Dump { get; set; }

@@ -26,6 +26,16 @@ public class TriPeaksTests
     }
 
     [Fact]
+    public void AMoveAfterAnUndoScoresInPlaceOfTheUndoneOne()
+    {
+        var session = new Session(GameScript.Game.TriPeaks, 11).Play();
+        session.Run("tap TablePile:21", "wait 1", "tap TablePile:22", "tap UndoButton", "tap TablePile:22", "wait 1");
+        Assert.Equal(20, Game.score);
+        session.Run("tap UndoButton");
+        Assert.Equal(10, Game.score);
+    }
+
+    [Fact]
     public void PeaksScoreTheirBonusAndAClearedTableDealsAgainForFree()
     {
         var session = new Session(GameScript.Game.TriPeaks) { Dump = "PileDeck" }.Play();
@@ -40,6 +50,7 @@ public class TriPeaksTests
             Card neighbour = Session.Pile("PileDeck").getCardList().First(c => (int)c.hasRang == next);
             session.Lay("WastePile", waste.getCardList().Select(Session.Label).Concat(new[] { Session.Label(neighbour) }).ToArray());
             session.Run("tap TablePile:0", "wait 0.5");
+            if (peak == peaks[0]) session.Run("tap UndoButton", "wait 0.2", "tap TablePile:0", "wait 0.5");
         }
         Assert.Equal(600, Game.score);
 
@@ -57,12 +68,15 @@ public class TriPeaksTests
         for (int deal = 3; deal > 0; deal--)
         {
             Assert.Equal(deal, Game.dealsLeft);
-            session.Lay("WastePile", Session.Pile("PileDeck").getCardList().Concat(Session.Pile("WastePile").getCardList()).Select(Session.Label).ToArray());
-            session.Run("tap TablePile:0", "tap ResetDeal", "wait 8");
+            Card open = Session.Pile("TablePile").lastCard();
+            session.Lay("WastePile", Session.Pile("PileDeck").getCardList().Concat(Session.Pile("WastePile").getCardList())
+                .OrderBy(c => System.Math.Abs(c.hasRang - open.hasRang) == 1).Select(Session.Label).ToArray());
+            session.Run("tap TablePile:27", "tap ResetDeal", "wait 8");
         }
         Assert.Equal(GameScript.GameState.gamewon, GameScript.gameState);
         Assert.Equal(3, Game.dealsFinished);
         Assert.Equal(3, Statistics.GetDealsFinished(GameScript.Game.TriPeaks, GameScript.GameDifficulty.easy));
-        Assert.Contains("SCORE: 0", session.Run("wait 2", "show"));
+        Assert.Equal(1, Statistics.GetLongestStreak(GameScript.Game.TriPeaks, GameScript.GameDifficulty.easy));
+        Assert.Contains("SCORE: 30", session.Run("wait 2", "show"));
     }
 }
