@@ -146,7 +146,7 @@ public class GameScript : MonoBehaviour
         moveNumber = 0;
         undoneMoves = 0;
         SetCardsSkin((SkinsManager.Skins)OptionsDialog.deck);
-        difficulty = OptionsDialog.difficulty;
+        difficulty = game == Game.Spider ? OptionsDialog.difficulty : GameDifficulty.easy;
 
 		currentGame = BaseGame.InstantiateGame (game, this.gameObject);
 
@@ -211,6 +211,7 @@ public class GameScript : MonoBehaviour
         Time.timeScale = 1;
 		if (result == "yes") {
 			Statistics.SaveLose (game, difficulty);
+			StateSaver.DeleteSave();
             AdsManager.HideAd(8);
 			ToMainMenu ();
 		}
@@ -393,7 +394,7 @@ public class GameScript : MonoBehaviour
     private void ResetGame()
     {
         SetCardsSkin((SkinsManager.Skins)OptionsDialog.deck);
-        difficulty = OptionsDialog.difficulty;
+        difficulty = game == Game.Spider ? OptionsDialog.difficulty : GameDifficulty.easy;
 
         ChangeGameState(GameState.animating);
 

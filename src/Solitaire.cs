@@ -18,8 +18,8 @@ public class Solitaire : BaseGame {
 	/// </summary>
 	public float totalTime;
 	/// <summary>
-	/// Copied from OptionsDialog.drawThreeCards at the start of each deal; cardsToDraw is derived
-	/// from it as 3 or 1.
+	/// Copied from OptionsDialog.drawThreeCards at the start of each deal and on a resume;
+	/// cardsToDraw is derived from it as 3 or 1.
 	/// </summary>
 	public bool threeCardsDraw;
 	[HideInInspector]
@@ -114,6 +114,8 @@ public class Solitaire : BaseGame {
 					
 					// The saved difficulty is stored as an int and cast back to the enum.
 					GameScript.instance.difficulty = (GameScript.GameDifficulty) savedDifficulty;
+					threeCardsDraw = OptionsDialog.drawThreeCards;
+					cardsToDraw = threeCardsDraw ? 3 : 1;
 					
 					
 					foreach (SavedCard sC in cardArr) {

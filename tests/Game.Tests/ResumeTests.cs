@@ -33,4 +33,25 @@ public class ResumeTests
         Assert.NotEqual(table, Table());
         Assert.Equal(1, Statistics.GetLosses(app, GameScript.GameDifficulty.easy));
     }
+
+    [Fact]
+    public void AGameGivenUpIsOneLossAndIsNotOfferedAgain()
+    {
+        var session = new Session(GameScript.Game.ClassicSolitaire).Play();
+        session.Run("tap PileDraw:top", "wait 1", "key escape", "tap yes", "wait 0.5");
+        Assert.DoesNotContain("message box", session.Run("tap Play", "wait 1", "show"));
+        Assert.Equal(1, Statistics.GetLosses(GameScript.Game.ClassicSolitaire, GameScript.GameDifficulty.easy));
+    }
+
+    [Fact]
+    public void AResumedDrawThreeGameDrawsThree()
+    {
+        var first = new Session(GameScript.Game.ClassicSolitaire);
+        first.Run("tap Options", "tap DrawThree", "tap Save");
+        first.Play().Run("tap PileDraw:top", "wait 3");
+
+        var resumed = new Session(GameScript.Game.ClassicSolitaire, 7, first.Prefs);
+        resumed.Run("tap Play", "wait 3", "tap yes", "wait 2", "tap PileDraw:top", "wait 3");
+        Assert.Equal(9, Session.Pile("PileWaste").count());
+    }
 }
