@@ -44,10 +44,10 @@ public class OrientationChecker : MonoBehaviour
                 case DeviceOrientation.LandscapeRight:
                     Screen.orientation = ScreenOrientation.LandscapeRight;
                     break;
-                case DeviceOrientation.FaceDown:
+                case DeviceOrientation.Portrait:
                     Screen.orientation = ScreenOrientation.Portrait;
                     break;
-                case DeviceOrientation.FaceUp:
+                case DeviceOrientation.PortraitUpsideDown:
                     Screen.orientation = ScreenOrientation.PortraitUpsideDown;
                     break;
                 case DeviceOrientation.Unknown:

@@ -190,7 +190,7 @@ public class StatsDialog : MonoBehaviour
                     // give 66.6, shown as 66%. With no losses the division is skipped: 100% if
                     // there are any wins, else 0%.
                     if (losses != 0)
-                        successRate = ((int)((double)wins / (wins + losses) * 100)).ToString() + "%";
+                        successRate = (wins * 100 / (wins + losses)).ToString() + "%";
                     else if (wins != 0)
                         successRate = "100%";
                     else
@@ -207,7 +207,7 @@ public class StatsDialog : MonoBehaviour
                 lossesSolitaire.text = losses.ToString();
                 bestMovesSolitaire.text = Statistics.GetMoves(GameScript.Game.ClassicSolitaire, GameScript.GameDifficulty.easy).ToString();
                 if (losses != 0)
-                    successRate = ((int)((double)wins / (wins + losses) * 100)).ToString() + "%";
+                    successRate = (wins * 100 / (wins + losses)).ToString() + "%";
                 else if (wins != 0)
                     successRate = "100%";
                 else
@@ -234,7 +234,7 @@ public class StatsDialog : MonoBehaviour
                 lossesFreeCell.text = losses.ToString();
                 bestMovesFreeCell.text = Statistics.GetMoves(GameScript.Game.FreeCell, GameScript.GameDifficulty.easy).ToString();
                 if (losses != 0)
-                    successRate = ((int)((double)wins / (wins + losses) * 100)).ToString() + "%";
+                    successRate = (wins * 100 / (wins + losses)).ToString() + "%";
                 else if (wins != 0)
                     successRate = "100%";
                 else
@@ -259,7 +259,7 @@ public class StatsDialog : MonoBehaviour
                 lossesPyramid.text = losses.ToString();
                 bestMovesPyramid.text = Statistics.GetMoves(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy).ToString();
                 if (losses != 0)
-                    successRate = ((int)((double)wins / (wins + losses) * 100)).ToString() + "%";
+                    successRate = (wins * 100 / (wins + losses)).ToString() + "%";
                 else if (wins != 0)
                     successRate = "100%";
                 else

@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None = 0, Escape = 27 }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
     public static class Input
     {

@@ -27,6 +27,7 @@ public class MenuAndOptionsTests
         Assert.Contains("DrawThreeCards/Text: Draw cards (Klondike)", options);
         Assert.Contains("Difficulty/Text: Choose the level of difficulty (Spider)", options);
 
+        session.Run("tap Options", "tap Medium", "tap Save");
         session.Play("ClassicSolitaire");
         session.Run("key escape", "tap yes", "wait 0.5");
         string stats = session.Run("tap Stats", "show");
@@ -80,6 +81,12 @@ public class MenuAndOptionsTests
         Assert.Contains("PyramidStats/successRate: 66%", stats);
         Assert.Contains("PyramidStats/bestTime: 2:05", stats);
         Assert.Contains("PyramidStats/bestMoves: 40", stats);
+        for (int i = 0; i < 47; i++)
+        {
+            if (i < 27) Statistics.SaveWin(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy, 50);
+            else Statistics.SaveLose(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
+        }
+        Assert.Contains("PyramidStats/successRate: 58%", session.Run("key escape", "tap Stats", "show"));
         Assert.Contains("message box: \"Watch a video to reset your statistics.\"", session.Run("tap Reset", "show"));
         Assert.Contains("PyramidStats/wins: 0", session.Run("tap yes", "show"));
     }
@@ -125,5 +132,8 @@ public class MenuAndOptionsTests
         Assert.NotEqual(before, pile.gameobject.transform.position);
         Assert.Equal(Card.cardSize, pile.lastCard().gameobject.transform.localScale);
         Assert.Equal(pile.gameobject.transform.position.x, pile.firstCard().gameobject.transform.position.x, 3);
+        game.Run("orient portrait", "wait 1.5");
+        Assert.True(Screen.width < Screen.height);
+        Assert.Equal(before, pile.gameobject.transform.position);
     }
 }
