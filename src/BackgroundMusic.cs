@@ -16,6 +16,7 @@ public class BackgroundMusic : MonoBehaviour {
 
     public void PlayMusic()
     {
+        StopAllCoroutines();
         music.volume = 1.0f;
         if (!music.isPlaying)
         {

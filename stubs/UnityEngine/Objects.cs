@@ -178,5 +178,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 }
