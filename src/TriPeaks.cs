@@ -63,7 +63,7 @@ public class TriPeaks : BaseGame
 
 	/// <summary>
 	/// One entry per counted move: the points for a table card, or 0 for a draw. Undo and redo read
-	/// it by move number; a new move first drops the entries of the moves undone.
+	/// it by move number.
 	/// </summary>
 	public List<int> scoreList;
 
@@ -525,8 +525,7 @@ public class TriPeaks : BaseGame
 
 							this.score += score;
 							VisualizeScore(score, cardToMove.gameobject.transform.position);
-							scoreList.RemoveRange(GameScript.moveNumber, scoreList.Count - GameScript.moveNumber);
-							scoreList.Add(score);
+							AddScore(score);
 							GameScript.instance.UpdateTriPeaksInterface(dealsLeft, dealsFinished, this.score);
 						}
 					}
@@ -558,6 +557,16 @@ public class TriPeaks : BaseGame
 				}
                 break;
 		}
+	}
+
+	/// <summary>
+	/// Puts the points of the move about to be counted at its place, after dropping the entries of
+	/// the moves undone.
+	/// </summary>
+	private void AddScore(int points)
+	{
+		scoreList.RemoveRange(GameScript.moveNumber, scoreList.Count - GameScript.moveNumber);
+		scoreList.Add(points);
 	}
 
 	private void VisualizeScore(int amount, Vector3 pos)
@@ -803,12 +812,10 @@ public class TriPeaks : BaseGame
 		// The opening draw of a deal is not a move. Later draws count as moves, save, and add 0
 		// points to keep scoreList in line with the moves.
 		if (!gameStarting) {
+			AddScore(0);
 			GameScript.instance.MadeMove();
 			SaveCardsState();
 			StateSaver.SaveGameState();
-
-			scoreList.RemoveRange(GameScript.moveNumber - 1, scoreList.Count - GameScript.moveNumber + 1);
-			scoreList.Add(0);
 		}
 		SoundManager.PlaySound(SoundManager.Sound.CardDown);
         isUpdateNeccessary = true;
