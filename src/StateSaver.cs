@@ -110,8 +110,8 @@ public static class StateSaver {
 		// and c1 at index 3 is stored at slot 0.
 		SavedCard[] deck = new SavedCard[cards.Length - 4];
 
-        // Additional data is storing in [0], [1], [2]
-		for (int i = 0; i < cards.Length; ++i)
+        // Additional data is storing in [0], [1], [2], so the cards start at [3]
+		for (int i = 3; i < cards.Length; ++i)
 		{
 			// Entries shorter than four characters, such as the empty trailing one, are skipped. A
 			// card entry is always longer because it holds seven fields and seven '-' symbols.

@@ -35,6 +35,19 @@ public class ResumeTests
     }
 
     [Fact]
+    public void AGameOfAThousandMovesResumes()
+    {
+        var first = new Session(GameScript.Game.Spider).Play();
+        GameScript.instance.SetMove(999);
+        first.Run("drag TablePile3:top TablePile10:top", "wait 1");
+        string table = Table();
+
+        new Session(GameScript.Game.Spider, 99, first.Prefs).Run("tap Play", "wait 1", "tap yes", "wait 0.5");
+        Assert.Equal(1000, GameScript.moveNumber);
+        Assert.Equal(table, Table());
+    }
+
+    [Fact]
     public void AGameGivenUpIsOneLossAndIsNotOfferedAgain()
     {
         var session = new Session(GameScript.Game.ClassicSolitaire).Play();
