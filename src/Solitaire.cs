@@ -756,9 +756,8 @@ public class Solitaire : BaseGame {
 					} else if (targetPile.count() > 0) {
 						drawCard(cardsToDraw, true);
 					} else {
+						// turnDeck counts and saves the move itself
 						turnDeck();
-						//collecting 'deck turn' move to the undos stack
-						actionMade = true;
 					}
 				}
 				

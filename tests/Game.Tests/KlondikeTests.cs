@@ -30,6 +30,16 @@ public class KlondikeTests
     }
 
     [Fact]
+    public void ACardLetGoOnTheEmptyStockTurnsTheWasteAsOneMove()
+    {
+        var session = new Session(GameScript.Game.ClassicSolitaire) { Dump = "PileWaste" }.Play();
+        session.Lay("PileDraw");
+        session.Run("drag PileTable2:0 PileDraw");
+        Assert.Equal(0, Session.Pile("PileWaste").count());
+        Assert.Equal(1, GameScript.moveNumber);
+    }
+
+    [Fact]
     public void TableMovesFollowColourAndRankAndRevealTheCardBelow()
     {
         var session = new Session(GameScript.Game.ClassicSolitaire) { Dump = "PileDraw" }.Play();
