@@ -929,6 +929,7 @@ public class Spider : BaseGame
     public override void ResetGame()
     {
         pilesGathered = 0;
+        pilesGatheredMovesHolder = new int[8];
 
         for (int i = 0; i < tablePile.Length; i++)
         {

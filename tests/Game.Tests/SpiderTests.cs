@@ -44,6 +44,9 @@ public class SpiderTests
         Assert.Equal(GameScript.GameState.gamewon, GameScript.gameState);
         Assert.Equal(1, Statistics.GetWins(GameScript.Game.Spider, GameScript.GameDifficulty.easy));
         Assert.False(StateSaver.SaveExists());
+
+        session.Run("tap WonRestart", "wait 8", "tap DeckPile5:top", "wait 3", "tap UndoButton", "wait 0.1");
+        Assert.Equal(0, ((Spider)GameScript.instance.currentGame).pilesGathered);
     }
 
     [Theory]
