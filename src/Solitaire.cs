@@ -122,6 +122,7 @@ public class Solitaire : BaseGame {
 						// Cards are created at the origin and are then inserted into their saved
 						// pile at their saved index.
 						Card newCard = new Card((int) sC.suit, (int) sC.rank, GameScript.instance, Vector3.zero);
+						GameScript.instance.cardList.Add(newCard);
 						
 						GetPileByName(sC.pile).addCardAtPos(newCard, sC.posInPile);
 						
@@ -133,8 +134,6 @@ public class Solitaire : BaseGame {
 						
 						newCard.breaksTheChain = sC.breaksTheChain;
 						newCard.hasScored(sC.hasScored);
-						
-						GameScript.instance.cardList.Add(newCard);
 					}
 					
 					// Runs only after all saved cards are in cardList, so card states are set up
@@ -164,6 +163,13 @@ public class Solitaire : BaseGame {
 			Debug.LogError(ex.Message);
 			// any on TryDeserializeObject or LoadData will delete any damaged saves and begin a new game
 			StateSaver.DeleteSave();
+			// cards restored before the failure are dropped, so the new game holds only its own 52
+			foreach (Card card in GameScript.instance.cardList) {
+				if (card.getPile() != null)
+					card.getPile().Clear();
+				Destroy(card.gameobject);
+			}
+			GameScript.instance.cardList.Clear();
 			GameInitSequence();
 			
 			isUpdateNeccessary = true;

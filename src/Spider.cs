@@ -174,6 +174,7 @@ public class Spider : BaseGame
                 for (int i = 0; i < cardsToRecreate.Length; i++)
                 {
                     Card cardToInit = new Card((int)cardsToRecreate[i].suit, (int)cardsToRecreate[i].rank, GameScript.instance, Vector3.zero);
+                    GameScript.instance.cardList.Add(cardToInit);
                     GetPileByName(cardsToRecreate[i].pile).addCardAtPos(cardToInit, cardsToRecreate[i].posInPile);
                     if (cardToInit.isVisible() != cardsToRecreate[i].isVisible)
                     {
@@ -181,8 +182,6 @@ public class Spider : BaseGame
                     }
                     cardToInit.breaksTheChain = cardsToRecreate[i].breaksTheChain;
                     cardToInit.hasScored(cardsToRecreate[i].hasScored);
-
-                    GameScript.instance.cardList.Add(cardToInit);
                 }
 
                 InitCardStates();
@@ -220,6 +219,13 @@ public class Spider : BaseGame
         {
             Debug.LogError(e.Message);
             StateSaver.DeleteSave();
+            foreach (Card c in GameScript.instance.cardList)
+            {
+                if (c.getPile() != null)
+                    c.getPile().Clear();
+                Destroy(c.gameobject);
+            }
+            GameScript.instance.cardList.Clear();
             generateCards();
             InitCardStates();
 
