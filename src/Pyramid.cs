@@ -309,6 +309,8 @@ public class Pyramid : BaseGame
 
     public override void ResetGame()
     {
+        StopAllCoroutines();
+        drawingCard = false;
         deckPile.Clear();
         wastePile.Clear();
         tablePile.Clear();

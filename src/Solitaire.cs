@@ -932,7 +932,9 @@ public class Solitaire : BaseGame {
 	public override void ResetGame () {
 		// Reuses the existing 52 cards instead of creating new ones. Each card is reset to face
 		// down and unscored, stacked on the deck slightly in front of it, then shuffled and dealt
-		// with animation.
+		// with animation. A draw still under way is stopped, and its card is set straight.
+		StopAllCoroutines();
+		drawingCard = false;
 		gameStarting = true;
 		
 		threeCardsDraw = OptionsDialog.drawThreeCards;
@@ -963,6 +965,7 @@ public class Solitaire : BaseGame {
 			
 			deckPile.addCard(card);
 			card.gameobject.transform.position = new Vector3(deckPile.gameobject.transform.position.x, deckPile.gameobject.transform.position.y, deckPile.gameobject.transform.position.z - 0.1f);
+			card.gameobject.transform.rotation = Quaternion.identity;
 		}
 		
 		InitCardStates();

@@ -598,6 +598,8 @@ public class TriPeaks : BaseGame
 	{
 		// Clearing this flag lets clicks through again after a deal reset that ended the game.
 		resetingDeal = false;
+		StopAllCoroutines();
+		drawingCard = false;
 
 		score = dealsFinished = 0;
         longestStreak = 0;
