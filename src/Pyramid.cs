@@ -195,11 +195,11 @@ public class Pyramid : BaseGame
             
             if (tablePile.count() == 0)
             {
-                destination.z -= 0.01f;
+                destination.z = tablePile.gameobject.transform.position.z - 0.01f;
             }
             else
             {
-                destination.z -= 0.015f * tablePile.count();
+                destination.z = tablePile.gameobject.transform.position.z - 0.015f * tablePile.count();
             }
 
             yield return MoveCardToPosRoutine(card, tablePile, -1);

@@ -316,9 +316,9 @@ public class TriPeaks : BaseGame
 			// Lower rows get a more negative z, so they are drawn over the row above; e.g. row 3
 			// sits 0.045 in front of the base z.
 			if (tablePile.count() == 0) {
-				destination.z -= 0.01f;
+				destination.z = tablePile.gameobject.transform.position.z - 0.01f;
 			} else {
-				destination.z -= 0.015f * pileRowIndex;
+				destination.z = tablePile.gameobject.transform.position.z - 0.015f * pileRowIndex;
 			}
 
 			yield return MoveCardToPosRoutine(newCard, tablePile);
