@@ -230,11 +230,11 @@ public class FreeCell : BaseGame
                 {
                     if (dragCard.cardScript.getPile().GetType() != typeof(pileDeck))
                         SoundManager.PlaySound(SoundManager.Sound.CardUp);
-                    Vector3 orig = gameObject.transform.position;
+                    Vector3 orig = dragCard.transform.position;
                     dragCard.origPos = orig;
                     orig.z = -0.5f;
-                    gameObject.transform.position = orig;
-                    dragCard.screenPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
+                    dragCard.transform.position = orig;
+                    dragCard.screenPoint = Camera.main.WorldToScreenPoint(dragCard.transform.position);
                 }
                 break;
             }

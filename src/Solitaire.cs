@@ -681,13 +681,13 @@ public class Solitaire : BaseGame {
 					SoundManager.PlaySound(SoundManager.Sound.CardUp, false);
 				}
 				
-				Vector3 temp = gameObject.transform.position;
+				Vector3 temp = dragCard.transform.position;
 				dragCard.origPos = temp;
 				temp.z = -0.5f;
-				gameObject.transform.position = temp;
+				dragCard.transform.position = temp;
 				// The stored screen depth is reused on drag, so the mouse is converted to world
 				// space at that same depth.
-				dragCard.screenPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
+				dragCard.screenPoint = Camera.main.WorldToScreenPoint(dragCard.transform.position);
 			}
 			
 			break;

@@ -542,11 +542,11 @@ public class Spider : BaseGame
                             SoundManager.PlaySound(SoundManager.Sound.CardUp, false);
                         }
 
-                        Vector3 worldPos = gameObject.transform.position;
+                        Vector3 worldPos = dragCard.transform.position;
                         dragCard.origPos = worldPos;
                         worldPos.z = -0.5f;
-                        gameObject.transform.position = worldPos;
-                        dragCard.screenPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
+                        dragCard.transform.position = worldPos;
+                        dragCard.screenPoint = Camera.main.WorldToScreenPoint(dragCard.transform.position);
                     }
                     break;
                 }
