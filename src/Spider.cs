@@ -8,6 +8,7 @@ public class Spider : BaseGame
 {
     public int pilesGathered;
     private int[] pilesGatheredMovesHolder; //-1 эл. показывает на каком ходе была собрана пачка
+    private int pilesFlying; // runs on their way to a win pile, counted in pilesGathered once they land
 
     private pileTable[] tablePile = new pileTable[10];
     private pileDeck[] deckPile = new pileDeck[5];
@@ -703,7 +704,7 @@ public class Spider : BaseGame
     {
         GameScript.ChangeGameState(GameScript.GameState.animating, true);
 
-        Pile pile = winPile[pilesGathered];
+        Pile pile = winPile[pilesGathered + pilesFlying++];
 
         bool loop = true;
 
@@ -748,6 +749,7 @@ public class Spider : BaseGame
         }
 
         SaveCardsState();
+        pilesFlying--;
         PileGathered();
         RedrawPiles();
         SoundManager.StopAllSounds();
