@@ -396,7 +396,7 @@ public class Pyramid : BaseGame
                 while (Vector3.Distance(card.gameobject.transform.position, targetPos) >= 0.1f)
                 {
                     card.gameobject.transform.position = Vector3.MoveTowards(card.gameobject.transform.position, targetPos, step * Time.deltaTime);
-                    if (card.gameobject.transform.rotation.eulerAngles.y == 90)
+                    if (Mathf.Approximately(card.gameobject.transform.rotation.eulerAngles.y, 90))
                     {
                         card.flip();
                         back = false;

@@ -475,7 +475,7 @@ public class Solitaire : BaseGame {
 					// The card turns toward 90° about y at 250°/s, about 0.36 s. When the angle
 					// reads 90 its face is flipped and it turns back to flat, which looks like
 					// turning the card over.
-					if (card.gameobject.transform.rotation.eulerAngles.y == 90f) {
+					if (Mathf.Approximately(card.gameobject.transform.rotation.eulerAngles.y, 90f)) {
 						card.flip();
 						back = false;
 					}

@@ -822,7 +822,7 @@ public class Spider : BaseGame
                     Quaternion q = cards[i].gameobject.transform.rotation;
                     Vector3 angles = q.eulerAngles;
                     //empty the deck when card flipped 90 degrees
-                    if (angles.y == 90)
+                    if (Mathf.Approximately(angles.y, 90))
                     {
                         cards[i].flip();
                         back = false;

@@ -788,9 +788,10 @@ public class TriPeaks : BaseGame
 				while (Vector3.Distance(tempCard.gameobject.transform.position, targetPos) >= 0.1f) {
 					tempCard.gameobject.transform.position = Vector3.MoveTowards(tempCard.gameobject.transform.position, targetPos, step * Time.deltaTime);
 
-					// RotateTowards stops exactly on 90 degrees when a step would overshoot, so
-					// this catches the edge-on moment to swap the face and turn the card back.
-					if (tempCard.gameobject.transform.rotation.eulerAngles.y == 90) {
+					// RotateTowards stops on 90 degrees when a step would overshoot, so this
+					// catches the edge-on moment to swap the face and turn the card back. The
+					// angle read back from the rotation can be a hair off 90.
+					if (Mathf.Approximately(tempCard.gameobject.transform.rotation.eulerAngles.y, 90)) {
 						tempCard.flip();
 						back = false;
 					}
