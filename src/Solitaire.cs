@@ -394,7 +394,7 @@ public class Solitaire : BaseGame {
 				
 				//proceed the card only if it is allowed to
 				if (processedPile.count() == 0 && card.hasRang == Card.Rang.Ace) {
-					yield return MoveCardToPosRoutine(card, tablePile[i], -1f);
+					yield return MoveCardToPosRoutine(card, processedPile, -1f);
 					
 					processedPile.addCard(tablePile[i].getCard());
 					// Each card moved here counts as a separate move and is saved straight away.
