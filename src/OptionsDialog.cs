@@ -174,9 +174,9 @@ public class OptionsDialog : MonoBehaviour
         //pausing the game if needed
         if (SceneManager.GetActiveScene().name == "game")
         {
-            AdsManager.HideAd(8);
             if (GameScript.gameState != GameScript.GameState.playing)
                 return;
+            AdsManager.HideAd(8);
             GameScript.ChangeGameState(GameScript.GameState.pausing, false);
         }
 

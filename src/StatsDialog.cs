@@ -75,9 +75,9 @@ public class StatsDialog : MonoBehaviour
         // method returns before anything is hidden, paused or shown.
         if (SceneManager.GetActiveScene().name == "game")
         {
-            AdsManager.HideAd(8);
             if (GameScript.gameState != GameScript.GameState.playing)
                 return;
+            AdsManager.HideAd(8);
             GameScript.ChangeGameState(GameScript.GameState.pausing, false);
         }
 

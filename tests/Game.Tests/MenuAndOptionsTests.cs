@@ -94,8 +94,8 @@ public class MenuAndOptionsTests
     [Fact]
     public void TheBannerLiftsTheBottomBarAndReturnsThirtySecondsAfterBeingHidden()
     {
-        var session = new Session(GameScript.Game.Spider);
-        session.Run("tap Play", "wait 0.5", "tap Stats");
+        var session = new Session(GameScript.Game.Spider).Play();
+        AdsManager.HideAd(8);
         Assert.Contains("bottom bar at y -4.55", session.Run("show"));
         Assert.Contains("bottom bar at y -4.55", session.Run("wait 20", "show"));
         Assert.Contains("bottom bar at y -3.70", session.Run("wait 20", "show"));
