@@ -366,9 +366,9 @@ public class GameScript : MonoBehaviour
     {
         if (result == "yes")
         {
-            if (gameState == GameState.playing || gameState == GameState.gamewon || gameState == GameState.gameover)
+            if (gameState == GameState.playing || gameState == GameState.pausing || gameState == GameState.gamewon || gameState == GameState.gameover)
             {
-                if (gameState == GameState.playing)
+                if (gameState == GameState.playing || gameState == GameState.pausing)
                 {
                     Statistics.SaveLose(game, difficulty);
                     AdsManager.ShowAd(1);
