@@ -1,7 +1,7 @@
 /*
  * Floats a text mesh upward at 1 unit per second while its alpha falls by 0.5 per second, so it
- * fades out and destroys itself after 2 seconds. Each frame it copies the camera's rotation to
- * keep facing the viewer.
+ * fades out and destroys itself after 2 seconds, unless setup gave another duration and speed.
+ * Each frame it copies the camera's rotation to keep facing the viewer.
  */
 using UnityEngine;
 
@@ -23,8 +23,11 @@ public class RisingText : MonoBehaviour {
 	void Start () {
 		alpha = 1;
 		cam = Camera.main;
-		crds_delta = new Vector3(0, 1f, 0);
-		life_loss = 0.5f;
+		// Defaults for a text that setup did not configure.
+		if (life_loss == 0) {
+			crds_delta = new Vector3(0, 1f, 0);
+			life_loss = 0.5f;
+		}
 
 		// Moves 2 units toward the camera so the text draws over the cards.
 		transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - 2);
@@ -42,5 +45,10 @@ public class RisingText : MonoBehaviour {
 
 		transform.LookAt(cam.transform.position);
 		transform.rotation = cam.transform.rotation;
+	}
+
+	// Reading material above gave this text its own copy, which goes with it.
+	void OnDestroy () {
+		Destroy(GetComponent<Renderer>().material);
 	}
 }

@@ -330,7 +330,8 @@ namespace UnityEngine
         {
             if (go.destroyed) return;
             foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-            foreach (Component c in go.components.ToList()) DestroyComponent(c);
+            // Scripts go first, so their OnDestroy still finds the object's renderer and the like.
+            foreach (Component c in go.components.OrderBy(c => c is MonoBehaviour ? 0 : 1).ToList()) DestroyComponent(c);
             go.destroyed = true;
             objects.Remove(go);
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
