@@ -12,6 +12,7 @@ public class UIAnimation : MonoBehaviour {
 	public float speed;
 	private Vector3 initPosition;
 	private Vector3 fromPos;
+	private bool started;
 
 	public enum AnimationType
 	{
@@ -27,6 +28,7 @@ public class UIAnimation : MonoBehaviour {
 	/// direction.
 	/// </summary>
 	void Start () {
+		started = true;
 		if (delta == 0) {
 			delta = 100;
 		}
@@ -56,7 +58,7 @@ public class UIAnimation : MonoBehaviour {
 		// Under a parent named GameWonCanvas the rest point is recaptured on every run; elsewhere
 		// it is captured only when it was never set.
 		if (transform.parent.name != "GameWonCanvas") {
-			if (initPosition == Vector3.zero) {
+			if (!started) {
 				Start ();
 			}
 		} else
