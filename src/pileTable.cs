@@ -45,13 +45,13 @@ public class pileTable : Pile
 
             RaycastHit hit = new RaycastHit();
 			// Check right corner
-			if (Physics.Raycast (p1, Vector3.forward, out hit, 10.0f, LayerMask.NameToLayer ("default"))) {
+			if (Physics.Raycast (p1, Vector3.forward, out hit, 10.0f, 1 << LayerMask.NameToLayer ("Default"))) {
 				if (hit.collider.gameObject.name != card.gameobject.name)
 					cangeCard1 = false;
 			}
 
 			// Check left corner
-			if (Physics.Raycast (p2, Vector3.forward, out hit, 10.0f, LayerMask.NameToLayer ("default"))) {
+			if (Physics.Raycast (p2, Vector3.forward, out hit, 10.0f, 1 << LayerMask.NameToLayer ("Default"))) {
 				if (hit.collider.gameObject.name != card.gameobject.name)
 					changeCard2 = false;
 			}
