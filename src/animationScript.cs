@@ -85,9 +85,9 @@ public class animationScript : MonoBehaviour {
 
 	IEnumerator Animate (){
 		// Rotation advances 60 degrees per second until the angle lands between 60 and 61.5. Each
-		// card is released inside a 1.5-degree window at 0, 20 or 40 degrees. A frame that
-		// advances more than 1.5 degrees can step past a window or the stop range, and the
-		// rotation then keeps going round another full turn.
+		// card is released inside a 1.5-degree window at 0, 20 or 40 degrees. A frame advances
+		// at most 1.4 degrees, so below about 43 frames a second the turn slows instead of
+		// stepping past a window or the stop range.
 		while (transform.rotation.eulerAngles.z < 60.0f || transform.rotation.eulerAngles.z > 61.5f) {
 			if (cards [0].transform.parent == transform){
 				if (transform.rotation.eulerAngles.z > 0.0f) {
@@ -110,7 +110,7 @@ public class animationScript : MonoBehaviour {
 					}
 				}
 			}
-			transform.rotation = Quaternion.Euler(new Vector3 (0.0f, 0.0f, transform.rotation.eulerAngles.z + 60 * Time.deltaTime));
+			transform.rotation = Quaternion.Euler(new Vector3 (0.0f, 0.0f, transform.rotation.eulerAngles.z + Mathf.Min(60 * Time.deltaTime, 1.4f)));
 			yield return new WaitForEndOfFrame ();
 		}
 		// Once the turn ends, every card is made a child of this object again.
