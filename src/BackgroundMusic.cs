@@ -35,7 +35,7 @@ public class BackgroundMusic : MonoBehaviour {
         float wait = (time) / iterations;
         for (int i = 0; i < iterations; i++)
         {
-            music.volume -= (time) / iterations;
+            music.volume -= 1 / iterations;
             yield return new WaitForSeconds(wait);
         }
         music.Stop();
