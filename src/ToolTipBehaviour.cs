@@ -54,6 +54,9 @@ public class ToolTipBehaviour : MonoBehaviour
 
     public static void Hide()
     {
+        // An inactive tooltip is already hidden and can run no coroutine.
+        if (!Instance.gameObject.activeInHierarchy)
+            return;
         Instance._animator.SetTrigger("hide");
         Instance.StartCoroutine(_instance.HideCountdown());
     }
