@@ -45,7 +45,7 @@ public class GameWonAnimationCanvas : MonoBehaviour
         Color col = Color.clear;
         for (int i = 0; i < iterations; i++)
         {
-            col.a += (float)(0.9f / iterations);
+            col.a += 0.9f / iterations;
             background.color = col;
             yield return new WaitForSeconds(period);
         }
@@ -67,7 +67,7 @@ public class GameWonAnimationCanvas : MonoBehaviour
         text.fontSize = OptionsDialog.fontSize;
         if (GameScript.game == GameScript.Game.TriPeaks)
         {
-            text.text = "SCORE: " + ((TriPeaks)(GameScript.instance.currentGame)).score;
+            text.text = "SCORE: " + ((TriPeaks)GameScript.instance.currentGame).score;
             text = transform.FindChild("timeTextGameWon").GetComponent<Text>();
         }
 

@@ -19,7 +19,7 @@ public class Initiation : MonoBehaviour {
 
 	void Awake () {
         game = _game;
-        isCollection = (game == GameScript.Game.Collection) ? true : false;
+        isCollection = game == GameScript.Game.Collection;
 
         float max = 0;
 

@@ -137,7 +137,7 @@ public class OptionsDialog : MonoBehaviour
         _difficulty = difficulty;
         _deck = deck;
         _musicOn = musicOn;
-        _backColorGreen = (backColor == Color.white ? true: false);
+        _backColorGreen = backColor == Color.white;
         _drawThreeCards = drawThreeCards;
 
         //hiding some options specifics of certain games

@@ -402,7 +402,7 @@ public class Solitaire : BaseGame {
 					SaveCardsState();
 					StateSaver.SaveGameState();
 				}
-				else if (processedPile.count() > 0 && ((int) processedPile.lastCard().hasRang == (int) card.hasRang - 1) && processedPile.firstCard().hasSuit == card.hasSuit) {
+				else if (processedPile.count() > 0 && processedPile.lastCard().hasRang == card.hasRang - 1 && processedPile.firstCard().hasSuit == card.hasSuit) {
 					yield return MoveCardToPosRoutine(card, processedPile, -1f);
 					
 					processedPile.addCard(tablePile[i].getCard());

@@ -127,9 +127,9 @@ public static class StateSaver {
 			card.pile = properties [2];
 			card.posInPile = int.Parse (properties [3]);
 			// Only the value 1 reads as true, and any other number reads as false.
-			card.isVisible = int.Parse (properties [4]) == 1 ? true : false;
-			card.breaksTheChain = int.Parse (properties [5]) == 1 ? true : false;
-			card.hasScored = int.Parse (properties [6]) == 1 ? true : false;
+			card.isVisible = int.Parse (properties [4]) == 1;
+			card.breaksTheChain = int.Parse (properties [5]) == 1;
+			card.hasScored = int.Parse (properties [6]) == 1;
 
 			deck [i - 3] = card;
 

@@ -12,8 +12,6 @@ using System.Collections;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
 
-#pragma warning disable 219
-
 public class TriPeaks : BaseGame
 {
 	private pileDeck deckPile;
@@ -430,7 +428,7 @@ public class TriPeaks : BaseGame
 			}
 
 			//check ranks
-			if ((int)cardToCheck.hasRang == (int)wastePile.lastCard().hasRang + 1 || (int)cardToCheck.hasRang == (int)wastePile.lastCard().hasRang - 1 ||
+			if (cardToCheck.hasRang == wastePile.lastCard().hasRang + 1 || cardToCheck.hasRang == wastePile.lastCard().hasRang - 1 ||
 				(cardToCheck.hasRang == Card.Rang.King && wastePile.lastCard().hasRang == Card.Rang.Ace) ||
 				(cardToCheck.hasRang == Card.Rang.Ace && wastePile.lastCard().hasRang == Card.Rang.King))
 			{
@@ -481,7 +479,7 @@ public class TriPeaks : BaseGame
 					if (cardToMove.isVisible() && !cardToMove.breaksTheChain)
 					{
 						//check ranks
-						if ((int)cardToMove.hasRang == (int)wastePile.lastCard().hasRang + 1 || (int)cardToMove.hasRang == (int)wastePile.lastCard().hasRang - 1 ||
+						if (cardToMove.hasRang == wastePile.lastCard().hasRang + 1 || cardToMove.hasRang == wastePile.lastCard().hasRang - 1 ||
 							(cardToMove.hasRang == Card.Rang.King && wastePile.lastCard().hasRang == Card.Rang.Ace) ||
 							(cardToMove.hasRang == Card.Rang.Ace && wastePile.lastCard().hasRang == Card.Rang.King))
 						{

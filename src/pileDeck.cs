@@ -27,15 +27,15 @@ public class pileDeck : Pile {
 			// top ten cards spread. With 12 cards, card 12 sits at the pile, card 3 sits nine
 			// steps away, and cards 1 and 2 both sit ten steps away.
 			float tmpX = gameobject.transform.position.x + 
-				GameScript.initDeltaYSmall * ((float)cards.Count) * -1f;
+				GameScript.initDeltaYSmall * cards.Count * -1f;
 			float tmpY = gameobject.transform.position.y;
-			float tmpZ = gameobject.transform.position.z + deltaZposition * ((float)cards.Count);
+			float tmpZ = gameobject.transform.position.z + deltaZposition * cards.Count;
 			for (int i = cards.Count; i > 0; --i)
 			{
 				tmpZ -= deltaZposition;
 				if (i > cards.Count - 10) {
 					cards [i - 1].gameobject.transform.position = new Vector3 (
-						tmpX - GameScript.initDeltaYSmall * ((float)i) * -1f, tmpY, tmpZ);
+						tmpX - GameScript.initDeltaYSmall * i * -1f, tmpY, tmpZ);
 				} else {
 					cards [i - 1].gameobject.transform.position = new Vector3 (
 						gameobject.transform.position.x + GameScript.initDeltaYSmall * -10f, tmpY, tmpZ);

@@ -28,7 +28,7 @@ public class pileWaste : Pile
 			Card card = cards [i];
 
 			// Shows three visible cards
-			if ((int)GameScript.game == (int)GameScript.Game.ClassicSolitaire && 
+			if (GameScript.game == GameScript.Game.ClassicSolitaire && 
 				((Solitaire)GameScript.instance.currentGame).threeCardsDraw &&
 				i >= cards.Count - 3) {
 				// In three-card Solitaire the top three cards are fanned along x: the top card
