@@ -19,18 +19,15 @@ public class FreeCell : BaseGame
     #region virtual methods
     public override void CalculatePositions(DeviceOrientation orientation, bool start = false)
     {
-        float camHeight = Camera.main.orthographicSize * 2f;
         Vector3 screenBottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f));
         Vector3 screenTopRight = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
 
         float zOffset = -0.01f;
         float width = Mathf.Abs(screenBottomLeft.x) + Mathf.Abs(screenTopRight.x);
-        float height = Mathf.Abs(screenBottomLeft.y) + Mathf.Abs(screenTopRight.y);
-        float newWidth = 1f;
         float xBorderCenterToBorder = screenBottomLeft.x + width * 0.15f;
         float xBorderCenterToBorder2 = screenTopRight.x - width * 0.15f;
         float wid = Mathf.Abs(xBorderCenterToBorder) + Mathf.Abs(xBorderCenterToBorder2);
-        newWidth = wid / (tablePile.Length + 1);
+        float newWidth = wid / (tablePile.Length + 1);
         Card.cardSize = new Vector3(newWidth, newWidth * 1.5f, 1f);
 
         float upperY = screenTopRight.y - (screenTopRight.y - screenBottomLeft.y) * 0.175f;
@@ -209,7 +206,6 @@ public class FreeCell : BaseGame
                 {
                     Card upperCard = dragCard.cardScript;
                     List<Card> sorted = pile.getCardList();
-                    List<Card> chainedCards = new List<Card>();
                     for(int i = sorted.Count-1; i>=0; i--)
                     {
                         if (sorted[i].isVisible())

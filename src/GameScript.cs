@@ -112,10 +112,6 @@ public class GameScript : MonoBehaviour
     private float adTimer = 0f;
     private bool adBannerShown = false;
 
-    public GameScript()
-	{
-    }
-
     void Awake()
 	{
 		game = Initiation.game;
@@ -529,8 +525,7 @@ public class GameScript : MonoBehaviour
     {
         int seconds = (int)(newTime % 60);
         int minutes = (int)(newTime / 60);
-        string secString = string.Empty;
-        secString = seconds < 10 ? "0" + seconds : seconds.ToString();
+        string secString = seconds < 10 ? "0" + seconds : seconds.ToString();
         string time = minutes + ":" + secString;
         timeText.text = "Time: " + time;
     }

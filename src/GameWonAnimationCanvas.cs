@@ -68,7 +68,6 @@ public class GameWonAnimationCanvas : MonoBehaviour
         if (GameScript.game == GameScript.Game.TriPeaks)
         {
             text.text = "SCORE: " + ((TriPeaks)GameScript.instance.currentGame).score;
-            text = transform.FindChild("timeTextGameWon").GetComponent<Text>();
         }
 
         if (GameScript.game == GameScript.Game.ClassicSolitaire || GameScript.game == GameScript.Game.FreeCell || GameScript.game == GameScript.Game.Pyramid)

@@ -36,20 +36,17 @@ public class Pyramid : BaseGame
     ////Here we claculate our areas  
     public override void CalculatePositions(DeviceOrientation orientation, bool start = false)
     {
-        float cameraHeight = Camera.main.orthographicSize * 2;
         Vector3 screenDownLeftCorner = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
         Vector3 screenUpRightCorner = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
         float Z = -0.01f;
 
         float screenWidth = Mathf.Abs(screenDownLeftCorner.x) + Mathf.Abs(screenUpRightCorner.x);
-        float screenHeight = Mathf.Abs(screenDownLeftCorner.y) + Mathf.Abs(screenUpRightCorner.y);
-        float cardWidth = 1f;
 
         float pileInitPointX = screenDownLeftCorner.x + screenWidth * 0.15f;
         float pileDeckPointX = screenUpRightCorner.x - screenWidth * 0.15f;
         float realScreenWidth = Mathf.Abs(pileInitPointX) + Mathf.Abs(pileDeckPointX);
 
-        cardWidth = realScreenWidth / 10;
+        float cardWidth = realScreenWidth / 10;
 
         Card.cardSize = new Vector3(cardWidth, cardWidth * 1.5f, 1);
 

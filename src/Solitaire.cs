@@ -535,7 +535,6 @@ public class Solitaire : BaseGame {
 	///on a screen of specified width and height.
 	///</summary>
 	public override void CalculatePositions (DeviceOrientation orientation, bool start = false) {
-		float cameraHeight = Camera.main.orthographicSize * 2;
 		// Bottom-left and top-right screen corners in world units. The sums of their absolute
 		// values equal the visible width and height when the view spans the world origin.
 		Vector3 cameraSizeOnPhone = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
@@ -543,8 +542,6 @@ public class Solitaire : BaseGame {
 
 		float zVal = -0.01f;
 		float width = Mathf.Abs (cameraSizeOnPhone.x) + Mathf.Abs (orthoSize.x);
-		float height = Mathf.Abs (cameraSizeOnPhone.y) + Mathf.Abs (orthoSize.y);
-		float scale = 1;
 		
 		// Leaves 15% of the width as a margin on each side. E.g. a view from −5 to 5 gives margins
 		// −3.5 and 3.5, tablePileWidth 7, scale 7/8 = 0.875, cards 0.875 by 1.3125 and deltaX 1.
@@ -553,7 +550,7 @@ public class Solitaire : BaseGame {
 		
 		float tablePileWidth = Mathf.Abs(leftMargin) + Mathf.Abs (rightMargin);
 		
-		scale = tablePileWidth / (tablePile.Length + 1);
+		float scale = tablePileWidth / (tablePile.Length + 1);
 		
 		Card.cardSize = new Vector3(scale, scale * 1.5f, 1);
 		
@@ -724,7 +721,6 @@ public class Solitaire : BaseGame {
 			bool actionMade = false;
 			
 			RaycastHit rch;
-			rch = new RaycastHit();
 			
 			// The drop target is whatever the ray hits within 5 units; a miss leaves the drag pile
 			// to be returned below.

@@ -21,24 +21,18 @@ public class Spider : BaseGame
 
     public override void CalculatePositions(DeviceOrientation orientation, bool start = false)
     {
-        // Camera variables
-        float camHeight = Camera.main.orthographicSize * 2.0f;
-        float camWidth = camHeight * Screen.width / Screen.height;
-
         Vector3 orig = Camera.main.ScreenToWorldPoint(new Vector3( 0, 0 ));
         Vector3 endDist = Camera.main.ScreenToWorldPoint(new Vector3( Screen.width, Screen.height ));
 
         float initZ = -0.01f;
         float originTotalWidth = Mathf.Abs( orig.x ) + Mathf.Abs( endDist.x );
-        float originTotalHeight = Mathf.Abs( orig.y ) + Mathf.Abs( endDist.y );
-        float size = 1.0f;
 
         float xIndent = 0.05f;
         float newOriginX = orig.x + originTotalWidth * xIndent;
         float newEndX = endDist.x - originTotalWidth * xIndent;
         float newTotalWidth = Mathf.Abs( newOriginX ) + Mathf.Abs( newEndX );
 
-        size = newTotalWidth / 11;
+        float size = newTotalWidth / 11;
 
         Card.cardSize = new Vector3(size, size * 1.5f, 1.0f);
 
@@ -369,16 +363,6 @@ public class Spider : BaseGame
 
                 Vector3 destination = tablePile[i].gameobject.transform.position;
 
-                float diff = 0;
-                if (j == 0)
-                {
-                    diff = 0.15f;
-                }
-                else
-                {
-                    diff = 0.15f * j;
-                }
-
                 card.gameobject.transform.position = new Vector3(card.gameobject.transform.position.x, card.gameobject.transform.position.y,
                     card.gameobject.transform.position.z - 3);
 
@@ -510,7 +494,6 @@ public class Spider : BaseGame
                         Card limitCard = dragCard.cardScript;
 
                         List<Card> cardsInTheDeck = dragCardPile.getCardList();
-                        List<Card> cardsToCheck = new List<Card>();
 
                         for (int i = cardsInTheDeck.Count - 1; i >= 0; i--)
                         {

@@ -191,8 +191,6 @@ public class SavedCard {
 	public bool breaksTheChain;
 	public bool hasScored;
 
-	public SavedCard() {}
-
 	/// <summary>
 	/// For Debug purpose
 	/// </summary>

@@ -218,14 +218,12 @@ public class StatsDialog : MonoBehaviour
                 float time = Statistics.GetTime(GameScript.Game.ClassicSolitaire, GameScript.GameDifficulty.easy);
                 int seconds = (int)(time % 60);
                 int minutes = (int)(time / 60);
-                string sec = string.Empty;
+                string sec;
                 if (seconds < 10)
                     sec = "0" + seconds;
                 else
                     sec = seconds.ToString();
-
-                string timeText = minutes + ":" + sec;
-                bestTimeSolitaire.text = timeText;
+                bestTimeSolitaire.text = minutes + ":" + sec;
                 break;
             case GameScript.Game.FreeCell:
                 wins = Statistics.GetWins(GameScript.Game.FreeCell, GameScript.GameDifficulty.easy);
@@ -243,14 +241,12 @@ public class StatsDialog : MonoBehaviour
                 float time2 = Statistics.GetTime(GameScript.Game.FreeCell, GameScript.GameDifficulty.easy);
                 int seconds2 = (int)(time2 % 60);
                 int minutes2 = (int)(time2 / 60);
-                string sec2 = string.Empty;
+                string sec2;
                 if (seconds2 < 10)
                     sec2 = "0" + seconds2;
                 else
                     sec2 = seconds2.ToString();
-
-                string timeText2 = minutes2 + ":" + sec2;
-                bestTimeFreeCell.text = timeText2;
+                bestTimeFreeCell.text = minutes2 + ":" + sec2;
                 break;
             case GameScript.Game.Pyramid:
                 wins = Statistics.GetWins(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
@@ -268,14 +264,12 @@ public class StatsDialog : MonoBehaviour
                 float time3 = Statistics.GetTime(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
                 int seconds3 = (int)(time3 % 60);
                 int minutes3 = (int)(time3 / 60);
-                string sec3 = string.Empty;
+                string sec3;
                 if (seconds3 < 10)
                     sec3 = "0" + seconds3;
                 else
                     sec3 = seconds3.ToString();
-
-                string timeText3 = minutes3 + ":" + sec3;
-                bestTimePyramid.text = timeText3;
+                bestTimePyramid.text = minutes3 + ":" + sec3;
                 break;
             // TriPeaks shows score, deals finished and longest streak instead of wins and losses,
             // all read at easy difficulty like the other single-difficulty games.

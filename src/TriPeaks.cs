@@ -69,15 +69,12 @@ public class TriPeaks : BaseGame
 
     public override void CalculatePositions(DeviceOrientation orientation, bool start = false) {
 
-		float orthoSize = Camera.main.orthographicSize * 2;
 		Vector3 p_min = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
 		Vector3 p_max = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
 		float cardZPos = -0.01f;
 		// Adding the absolute values gives the full view width when the camera is centred on the
 		// origin.
 		float gameWidth = Mathf.Abs(p_min.x) + Mathf.Abs(p_max.x);
-		float gameHeight = Mathf.Abs(p_min.y) + Mathf.Abs(p_max.y);
-		float cardSizeRatio = 1f;
 		
 
 
@@ -87,7 +84,7 @@ public class TriPeaks : BaseGame
 
 		// The middle 70% of the width is split into ten card widths, one per bottom-row card; e.g.
 		// a view 10 units wide gives cards 0.7 wide and 1.05 tall.
-		cardSizeRatio = distance / 10f;
+		float cardSizeRatio = distance / 10f;
 		Card.cardSize = new Vector3(cardSizeRatio, cardSizeRatio * 1.5f, 1);
 
 		deckPilePosition = new Vector3(p_max.x - (p_max.x - p_min.x) * 0.45f, p_max.y - (p_max.y - p_min.y) * 0.75f, cardZPos);

@@ -43,9 +43,6 @@ public class animationScript : MonoBehaviour {
 
     public void AdjustView(DeviceOrientation orientation, bool sorryForMyBadProgramming)
     {
-        float height = Camera.main.orthographicSize * 2.0f;
-        float width = height * Screen.width / Screen.height;
-
         Vector3 botContr = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
         Vector3 topContr = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
 

@@ -8,7 +8,7 @@ public class pileDeck : Pile {
 
 	public pileDeck(Vector3 position, string name) : base(position, name) 
 	{
-		TurnDeck deckScript = gameobject.AddComponent<TurnDeck>();
+		gameobject.AddComponent<TurnDeck>();
 
 		// Hide draw deck if FreeCell or TriPeaks
 		if (GameScript.game == GameScript.Game.FreeCell || 
