@@ -24,9 +24,9 @@ public class FreeCell : BaseGame
 
         float zOffset = -0.01f;
         float width = Mathf.Abs(screenBottomLeft.x) + Mathf.Abs(screenTopRight.x);
-        float xBorderCenterToBorder = screenBottomLeft.x + width * 0.15f;
-        float xBorderCenterToBorder2 = screenTopRight.x - width * 0.15f;
-        float wid = Mathf.Abs(xBorderCenterToBorder) + Mathf.Abs(xBorderCenterToBorder2);
+        float leftMargin = screenBottomLeft.x + width * 0.15f;
+        float rightMargin = screenTopRight.x - width * 0.15f;
+        float wid = Mathf.Abs(leftMargin) + Mathf.Abs(rightMargin);
         float newWidth = wid / (tablePile.Length + 1);
         Card.cardSize = new Vector3(newWidth, newWidth * 1.5f, 1f);
 
@@ -35,16 +35,16 @@ public class FreeCell : BaseGame
         float w = wid / (tablePile.Length - 1);
         for (int i = 0; i < suitPilePositions.Length; i++)
         {
-            suitPilePositions[i] = new Vector3(xBorderCenterToBorder2 - w * i, upperY, zOffset);
+            suitPilePositions[i] = new Vector3(rightMargin - w * i, upperY, zOffset);
         }
         for (int i = 0; i < wastePilePositions.Length; i++)
         {
-            wastePilePositions[i] = new Vector3(xBorderCenterToBorder2 - w * (i + 4), upperY, zOffset);
+            wastePilePositions[i] = new Vector3(rightMargin - w * (i + 4), upperY, zOffset);
         }
         float y = suitPilePositions[0].y - Card.cardSize.y - GameScript.initDeltaYBig * -0.75f;
         for (int i = 0; i < tablePilePositions.Length; i++)
         {
-            tablePilePositions[tablePilePositions.Length - i-1] = new Vector3(xBorderCenterToBorder2 - w * i, y, zOffset);
+            tablePilePositions[tablePilePositions.Length - i-1] = new Vector3(rightMargin - w * i, y, zOffset);
         }
         deckPilePosition = new Vector3(screenBottomLeft.x - 1, screenBottomLeft.y + (screenTopRight.y - screenBottomLeft.y) * 0.5f, zOffset);
     }

@@ -97,9 +97,9 @@ public class Solitaire : BaseGame {
 			// flag and score flag.
 			if (result.Equals("yes") == true) {
 				
-				int numOfMoves, nPenal = 0, savedDifficulty;
+				int numOfMoves, additional = 0, savedDifficulty;
 				
-				SavedCard[] cardArr = StateSaver.LoadCardStates(out numOfMoves, out nPenal, out savedDifficulty);
+				SavedCard[] cardArr = StateSaver.LoadCardStates(out numOfMoves, out additional, out savedDifficulty);
 				
 				// A null array means nothing usable was loaded, so the save is discarded and a new
 				// game is dealt.
@@ -537,16 +537,16 @@ public class Solitaire : BaseGame {
 	public override void CalculatePositions (DeviceOrientation orientation, bool start = false) {
 		// Bottom-left and top-right screen corners in world units. The sums of their absolute
 		// values equal the visible width and height when the view spans the world origin.
-		Vector3 cameraSizeOnPhone = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
-		Vector3 orthoSize = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height));
+		Vector3 screenBottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
+		Vector3 screenTopRight = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height));
 
 		float zVal = -0.01f;
-		float width = Mathf.Abs (cameraSizeOnPhone.x) + Mathf.Abs (orthoSize.x);
+		float width = Mathf.Abs (screenBottomLeft.x) + Mathf.Abs (screenTopRight.x);
 		
 		// Leaves 15% of the width as a margin on each side. E.g. a view from −5 to 5 gives margins
 		// −3.5 and 3.5, tablePileWidth 7, scale 7/8 = 0.875, cards 0.875 by 1.3125 and deltaX 1.
-		float leftMargin = cameraSizeOnPhone.x + width * 15f/100;
-		float rightMargin = orthoSize.x - width * 15f/100;
+		float leftMargin = screenBottomLeft.x + width * 15f/100;
+		float rightMargin = screenTopRight.x - width * 15f/100;
 		
 		float tablePileWidth = Mathf.Abs(leftMargin) + Mathf.Abs (rightMargin);
 		
@@ -555,7 +555,7 @@ public class Solitaire : BaseGame {
 		Card.cardSize = new Vector3(scale, scale * 1.5f, 1);
 		
 		// The table row sits 45% of the visible height below the top edge.
-		float tablePileY = orthoSize.y - (orthoSize.y - cameraSizeOnPhone.y) * 0.45f;
+		float tablePileY = screenTopRight.y - (screenTopRight.y - screenBottomLeft.y) * 0.45f;
 		
 		float deltaX = tablePileWidth / tablePile.Length;
 		

@@ -21,24 +21,24 @@ public class Spider : BaseGame
 
     public override void CalculatePositions(DeviceOrientation orientation, bool start = false)
     {
-        Vector3 orig = Camera.main.ScreenToWorldPoint(new Vector3( 0, 0 ));
-        Vector3 endDist = Camera.main.ScreenToWorldPoint(new Vector3( Screen.width, Screen.height ));
+        Vector3 screenBottomLeft = Camera.main.ScreenToWorldPoint(new Vector3( 0, 0 ));
+        Vector3 screenTopRight = Camera.main.ScreenToWorldPoint(new Vector3( Screen.width, Screen.height ));
 
         float initZ = -0.01f;
-        float originTotalWidth = Mathf.Abs( orig.x ) + Mathf.Abs( endDist.x );
+        float originTotalWidth = Mathf.Abs( screenBottomLeft.x ) + Mathf.Abs( screenTopRight.x );
 
         float xIndent = 0.05f;
-        float newOriginX = orig.x + originTotalWidth * xIndent;
-        float newEndX = endDist.x - originTotalWidth * xIndent;
+        float newOriginX = screenBottomLeft.x + originTotalWidth * xIndent;
+        float newEndX = screenTopRight.x - originTotalWidth * xIndent;
         float newTotalWidth = Mathf.Abs( newOriginX ) + Mathf.Abs( newEndX );
 
         float size = newTotalWidth / 11;
 
         Card.cardSize = new Vector3(size, size * 1.5f, 1.0f);
 
-        float tablePilePositionY = (endDist.y - (Card.cardSize.y * 1.7f));
+        float tablePilePositionY = (screenTopRight.y - (Card.cardSize.y * 1.7f));
 
-        float topPilesY = (endDist.y - (Card.cardSize.y * 0.6f));
+        float topPilesY = (screenTopRight.y - (Card.cardSize.y * 0.6f));
 
         float deckIndent = 0.5f;
         float distBetweenPiles = (newTotalWidth / 10);

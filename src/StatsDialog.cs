@@ -238,15 +238,15 @@ public class StatsDialog : MonoBehaviour
                 else
                     successRate = "0%";
                 successRateFreeCell.text = successRate;
-                float time2 = Statistics.GetTime(GameScript.Game.FreeCell, GameScript.GameDifficulty.easy);
-                int seconds2 = (int)(time2 % 60);
-                int minutes2 = (int)(time2 / 60);
-                string sec2;
-                if (seconds2 < 10)
-                    sec2 = "0" + seconds2;
+                float timeFreeCell = Statistics.GetTime(GameScript.Game.FreeCell, GameScript.GameDifficulty.easy);
+                int secondsFreeCell = (int)(timeFreeCell % 60);
+                int minutesFreeCell = (int)(timeFreeCell / 60);
+                string secFreeCell;
+                if (secondsFreeCell < 10)
+                    secFreeCell = "0" + secondsFreeCell;
                 else
-                    sec2 = seconds2.ToString();
-                bestTimeFreeCell.text = minutes2 + ":" + sec2;
+                    secFreeCell = secondsFreeCell.ToString();
+                bestTimeFreeCell.text = minutesFreeCell + ":" + secFreeCell;
                 break;
             case GameScript.Game.Pyramid:
                 wins = Statistics.GetWins(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
@@ -261,15 +261,15 @@ public class StatsDialog : MonoBehaviour
                 else
                     successRate = "0%";
                 successPyramid.text = successRate;
-                float time3 = Statistics.GetTime(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
-                int seconds3 = (int)(time3 % 60);
-                int minutes3 = (int)(time3 / 60);
-                string sec3;
-                if (seconds3 < 10)
-                    sec3 = "0" + seconds3;
+                float timePyramid = Statistics.GetTime(GameScript.Game.Pyramid, GameScript.GameDifficulty.easy);
+                int secondsPyramid = (int)(timePyramid % 60);
+                int minutesPyramid = (int)(timePyramid / 60);
+                string secPyramid;
+                if (secondsPyramid < 10)
+                    secPyramid = "0" + secondsPyramid;
                 else
-                    sec3 = seconds3.ToString();
-                bestTimePyramid.text = minutes3 + ":" + sec3;
+                    secPyramid = secondsPyramid.ToString();
+                bestTimePyramid.text = minutesPyramid + ":" + secPyramid;
                 break;
             // TriPeaks shows score, deals finished and longest streak instead of wins and losses,
             // all read at easy difficulty like the other single-difficulty games.

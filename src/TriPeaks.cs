@@ -491,8 +491,8 @@ public class TriPeaks : BaseGame
 							// it.
 							currentStreak++;
 
-							//calculate score
-							int score = 0;
+							//calculate points
+							int points = 0;
 							// The first two peaks give 150 each and the third gives 300. Other
 							// cards give 10 times the streak, so the third card in a row scores
 							// 30.
@@ -503,24 +503,24 @@ public class TriPeaks : BaseGame
 								switch (peaksDone)
 								{
 									case 1:
-										score = peakScore;
+										points = peakScore;
 										break;
 									case 2:
-										score = peakScore;
+										points = peakScore;
 										break;
 									case 3:
-										score = 300;
+										points = 300;
 										break;
 								}
 							}
 							else
 							{
-								score = cardScore * currentStreak;
+								points = cardScore * currentStreak;
 							}
 
-							this.score += score;
-							VisualizeScore(score, cardToMove.gameobject.transform.position);
-							AddScore(score);
+							score += points;
+							VisualizeScore(points, cardToMove.gameobject.transform.position);
+							AddScore(points);
 							GameScript.instance.UpdateTriPeaksInterface(dealsLeft, dealsFinished, this.score);
 						}
 					}

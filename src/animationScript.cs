@@ -19,10 +19,10 @@ public class animationScript : MonoBehaviour {
 	{
 		AdjustView (Input.deviceOrientation, true);
 		for (int i = 0; i < cards.Length; ++i) {
-			string cardFuckedNumber = (13 - i + 1).ToString();
+			string cardNumber = (13 - i + 1).ToString();
 			if (i == 0)
-				cardFuckedNumber = 1.ToString ();
-			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardFuckedNumber;
+				cardNumber = 1.ToString ();
+			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardNumber;
 			cards [i].GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", Resources.Load (texName) as Texture2D);
 		}
 	}
@@ -33,15 +33,15 @@ public class animationScript : MonoBehaviour {
 		for (int i = 0; i < cards.Length; ++i) {
 			// Texture names share the prefix 'Textures/Set0/3_' followed by a number. The number
 			// is 1 for the first card and 14 - i after it, so card 1 gets 13 and card 2 gets 12.
-			string cardFuckedNumber = (13 - i + 1).ToString();
+			string cardNumber = (13 - i + 1).ToString();
 			if (i == 0)
-				cardFuckedNumber = 1.ToString ();
-			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardFuckedNumber;
+				cardNumber = 1.ToString ();
+			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardNumber;
 			cards [i].GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", Resources.Load (texName) as Texture2D);
 		}
 	}
 
-    public void AdjustView(DeviceOrientation orientation, bool sorryForMyBadProgramming)
+    public void AdjustView(DeviceOrientation orientation, bool start)
     {
         Vector3 botContr = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
         Vector3 topContr = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
