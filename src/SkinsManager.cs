@@ -54,7 +54,7 @@ public class SkinsManager : MonoBehaviour {
 		}
 
 		//load packet skin
-		hide = Resources.Load ("Textures/Set" + skinNum + "/" + 4 + "_" + 0) as Texture2D;
+		hide = Resources.Load ("Textures/Set" + skinNum + "/4_0") as Texture2D;
 	}
 
 	public static void UpdateCardSkins()

@@ -66,9 +66,9 @@ public class UIAnimation : MonoBehaviour {
 		Vector3 target;
 		if (show) {
 			transform.localPosition = fromPos;
-			target = new Vector3 (initPosition.x, initPosition.y, initPosition.z);
+			target = initPosition;
 		} else {
-			transform.localPosition = new Vector3 (initPosition.x, initPosition.y, initPosition.z);
+			transform.localPosition = initPosition;
 			target = fromPos;
 		}
 		
@@ -82,7 +82,7 @@ public class UIAnimation : MonoBehaviour {
 
 		if (show) {
 			if (transform.parent.name != "GameWonCanvas") {
-				transform.localPosition = new Vector3 (initPosition.x, initPosition.y, initPosition.z);
+				transform.localPosition = initPosition;
 			}
 		}    
 	}

@@ -21,8 +21,8 @@ public class animationScript : MonoBehaviour {
 		for (int i = 0; i < cards.Length; ++i) {
 			string cardNumber = (13 - i + 1).ToString();
 			if (i == 0)
-				cardNumber = 1.ToString ();
-			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardNumber;
+				cardNumber = "1";
+			string texName = "Textures/Set0/3_" + cardNumber;
 			cards [i].GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", Resources.Load (texName) as Texture2D);
 		}
 	}
@@ -35,8 +35,8 @@ public class animationScript : MonoBehaviour {
 			// is 1 for the first card and 14 - i after it, so card 1 gets 13 and card 2 gets 12.
 			string cardNumber = (13 - i + 1).ToString();
 			if (i == 0)
-				cardNumber = 1.ToString ();
-			string texName = "Textures/Set0/" + (3).ToString() + "_" + cardNumber;
+				cardNumber = "1";
+			string texName = "Textures/Set0/3_" + cardNumber;
 			cards [i].GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", Resources.Load (texName) as Texture2D);
 		}
 	}
