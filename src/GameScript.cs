@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using AppodealAds.Unity.Api;
 
 public class GameScript : MonoBehaviour
 {
@@ -126,7 +127,7 @@ public class GameScript : MonoBehaviour
 		GameObject objectsToReposition = GameObject.Find ("ObjectsToReposition");
 		objectsToRepositionInitY = objectsToReposition.transform.position.y;
 
-        AdsManager.ShowAd(8);
+        AdsManager.ShowAd(Appodeal.BANNER_BOTTOM);
 
 		float minSide = Mathf.Min (Screen.width, Screen.height);
 
@@ -196,7 +197,7 @@ public class GameScript : MonoBehaviour
             adTimer += Time.deltaTime;
             if (adTimer >= 30 && !adBannerShown)
             {
-                AdsManager.ShowAd(8);
+                AdsManager.ShowAd(Appodeal.BANNER_BOTTOM);
                 adTimer = 0;
             }
         }
@@ -208,7 +209,7 @@ public class GameScript : MonoBehaviour
 		if (result == "yes") {
 			Statistics.SaveLose (game, difficulty);
 			StateSaver.DeleteSave();
-            AdsManager.HideAd(8);
+            AdsManager.HideAd(Appodeal.BANNER_BOTTOM);
 			ToMainMenu ();
 		}
     }
@@ -298,7 +299,7 @@ public class GameScript : MonoBehaviour
 
             GameWonAnimationCanvas.Show ();
 			wonEffects.SetActive (true);
-            AdsManager.HideAd(8);
+            AdsManager.HideAd(Appodeal.BANNER_BOTTOM);
             break;
         case GameState.animating:
             pauseCanvas.SetActive(false);
@@ -367,7 +368,7 @@ public class GameScript : MonoBehaviour
                 if (gameState == GameState.playing || gameState == GameState.pausing)
                 {
                     Statistics.SaveLose(game, difficulty);
-                    AdsManager.ShowAd(1);
+                    AdsManager.ShowAd(Appodeal.INTERSTITIAL);
                 }
                 GameObject.Find("MovesText").GetComponent<Text>().text = "Moves: " + moveNumber;
                 ResetGame();
@@ -402,7 +403,7 @@ public class GameScript : MonoBehaviour
 
 		currentGame.ResetGame ();
 
-        AdsManager.ShowAd(8);
+        AdsManager.ShowAd(Appodeal.BANNER_BOTTOM);
     }
 
     public void ResetMoves()

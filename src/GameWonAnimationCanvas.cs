@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using AppodealAds.Unity.Api;
 
 public class GameWonAnimationCanvas : MonoBehaviour 
 {
@@ -78,7 +79,7 @@ public class GameWonAnimationCanvas : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-        AdsManager.ShowAd(1);
+        AdsManager.ShowAd(Appodeal.INTERSTITIAL);
 
         yield return new WaitForSeconds(SoundManager.GetClipLenght(SoundManager.Sound.GameWon));
         if(OptionsDialog.musicOn)

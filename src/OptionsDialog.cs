@@ -2,6 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using AppodealAds.Unity.Api;
 
 public class OptionsDialog : MonoBehaviour
 {
@@ -176,7 +177,7 @@ public class OptionsDialog : MonoBehaviour
         {
             if (GameScript.gameState != GameScript.GameState.playing)
                 return;
-            AdsManager.HideAd(8);
+            AdsManager.HideAd(Appodeal.BANNER_BOTTOM);
             GameScript.ChangeGameState(GameScript.GameState.pausing, false);
         }
 
@@ -200,7 +201,7 @@ public class OptionsDialog : MonoBehaviour
     /// </summary>
     private void UpdateToggles()
     {
-        bool adLoaded = AdsManager.IsAdLoaded(128);
+        bool adLoaded = AdsManager.IsAdLoaded(Appodeal.VIDEO);
 
         // Deck toggles
         for (int i = 0; i < deckToggles.Length; i++)
@@ -290,7 +291,7 @@ public class OptionsDialog : MonoBehaviour
     private void MessageBoxHandler(string result)
     {
         if (result == "yes")
-            AdsManager.ShowAd(128);
+            AdsManager.ShowAd(Appodeal.VIDEO);
     }
 
   /// <summary>
@@ -359,7 +360,7 @@ public class OptionsDialog : MonoBehaviour
         
         if (Application.loadedLevelName == "game")
         {
-            AdsManager.ShowAd(8);
+            AdsManager.ShowAd(Appodeal.BANNER_BOTTOM);
         }
 
         gameObject.SetActive(false);

@@ -1,14 +1,15 @@
 /*
  * Shows a statistics panel for the current card game, filling UI Text fields from Statistics and
- * offering a reset paid for by watching ad 128. Open pauses play in the "game" scene, hides the
+ * offering a reset paid for by watching a video ad. Open pauses play in the "game" scene, hides the
  * objects listed for that game, refreshes the texts and applies the user's font size. Close undoes
  * the hiding and resumes play. Reset asks through a yes/no message box, MessageBoxHandler then
- * shows ad 128, and the static OnVideoFinished wipes and redraws the numbers through the instance
+ * shows the video, and the static OnVideoFinished wipes and redraws the numbers through the instance
  * that Open stored.
  */
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using AppodealAds.Unity.Api;
 
 public class StatsDialog : MonoBehaviour
 {
@@ -77,7 +78,7 @@ public class StatsDialog : MonoBehaviour
         {
             if (GameScript.gameState != GameScript.GameState.playing)
                 return;
-            AdsManager.HideAd(8);
+            AdsManager.HideAd(Appodeal.BANNER_BOTTOM);
             GameScript.ChangeGameState(GameScript.GameState.pausing, false);
         }
 
@@ -134,9 +135,9 @@ public class StatsDialog : MonoBehaviour
             t.resizeTextForBestFit = false;
         }
 
-        // The reset button is shown only if ad 128 is already loaded; this is checked once per
+        // The reset button is shown only if a video ad is already loaded; this is checked once per
         // Open and not updated while the dialog stays open.
-        if (!AdsManager.IsAdLoaded(128))
+        if (!AdsManager.IsAdLoaded(Appodeal.VIDEO))
             transform.Find("Reset").gameObject.SetActive(false);
         else
             transform.Find("Reset").gameObject.SetActive(true);
@@ -149,7 +150,7 @@ public class StatsDialog : MonoBehaviour
     {
         if (message == "yes")
         {
-            AdsManager.ShowAd(128);
+            AdsManager.ShowAd(Appodeal.VIDEO);
         }
     }
 
@@ -298,7 +299,7 @@ public class StatsDialog : MonoBehaviour
     public void Close()
     {
         // Reactivates everything Open hid from turnOffOnOpen, then in the game scene resumes play
-        // and shows ad 8, which Open hid.
+        // and shows the banner, which Open hid.
         if (turnOffOnOpen != null)
         {
             foreach (var p in turnOffOnOpen)
@@ -308,7 +309,7 @@ public class StatsDialog : MonoBehaviour
         if (SceneManager.GetActiveScene().name == "game")
             GameScript.ChangeGameState(GameScript.GameState.playing, false);
         if (Application.loadedLevelName == "game")
-            AdsManager.ShowAd(8);
+            AdsManager.ShowAd(Appodeal.BANNER_BOTTOM);
 
         gameObject.SetActive(false);
     }
