@@ -22,7 +22,7 @@ public static class Statistics
     }
 
     /// <summary>
-    /// Saves a win for a Collection of games, a specified difficulty, score, amount of deals and longest winning streak.
+    /// Saves a TriPeaks win for a specified difficulty, score, amount of deals and longest winning streak.
     /// </summary>
     public static void SaveWin(GameScript.Game game, GameScript.GameDifficulty difficulty, int score, int dealsFinished, int longestStreak)
     {
@@ -73,7 +73,7 @@ public static class Statistics
     }
 
     /// <summary>
-    /// Gets the best score achieved while playing the Collection for a specified difficulty.
+    /// Gets the best score achieved while playing TriPeaks for a specified difficulty.
     /// </summary>
     public static int GetScore(GameScript.Game game, GameScript.GameDifficulty difficulty)
     {
@@ -81,7 +81,7 @@ public static class Statistics
     }
 
     /// <summary>
-    /// Gets the highest amount of deals finished while playing the Collection with a sepcified difficulty
+    /// Gets the highest amount of deals finished while playing TriPeaks with a sepcified difficulty
     /// </summary>
     public static int GetDealsFinished(GameScript.Game game, GameScript.GameDifficulty difficulty)
     {
@@ -89,7 +89,7 @@ public static class Statistics
     }
 
     /// <summary>
-    /// Gets the longest win streak recorder while playing the Collection for a specified difficulty.
+    /// Gets the longest win streak recorder while playing TriPeaks for a specified difficulty.
     /// </summary>
     public static int GetLongestStreak(GameScript.Game game, GameScript.GameDifficulty difficulty)
     {
@@ -117,14 +117,14 @@ public static class Statistics
     /// </summary>
     public static void Reset()
     {
-        for (int game = 0; game <= 4; game++)
-            for (int difficulty = 0; difficulty <= 2; difficulty++)
+        for (int game = (int)GameScript.Game.ClassicSolitaire; game <= (int)GameScript.Game.TriPeaks; game++)
+            for (int difficulty = (int)GameScript.GameDifficulty.easy; difficulty <= (int)GameScript.GameDifficulty.hard; difficulty++)
             {
                 PlayerPrefs.SetInt((GameScript.Game)game + keyWin + (GameScript.GameDifficulty)difficulty, 0);
                 PlayerPrefs.SetInt((GameScript.Game)game + keyLoss + (GameScript.GameDifficulty)difficulty, 0);
                 PlayerPrefs.SetInt((GameScript.Game)game + keyMoves + (GameScript.GameDifficulty)difficulty, 0);
                 PlayerPrefs.SetFloat((GameScript.Game)game + keyTime + (GameScript.GameDifficulty)difficulty, 0);
-                if (game == 4) // reseting Collection-specific variables
+                if (game == (int)GameScript.Game.TriPeaks) // reseting TriPeaks-specific variables
                 {
                     PlayerPrefs.SetInt((GameScript.Game)game + keyLongestStreak + (GameScript.GameDifficulty)difficulty, 0);
                     PlayerPrefs.SetInt((GameScript.Game)game + keyDealsFinished + (GameScript.GameDifficulty)difficulty, 0);
