@@ -521,7 +521,7 @@ public class TriPeaks : BaseGame
 							score += points;
 							VisualizeScore(points, cardToMove.gameobject.transform.position);
 							AddScore(points);
-							GameScript.instance.UpdateTriPeaksInterface(dealsLeft, dealsFinished, this.score);
+							GameScript.instance.UpdateTriPeaksInterface(dealsLeft, dealsFinished, score);
 						}
 					}
 				} else if (cardToMove.getPile() == deckPile) {
